@@ -1,0 +1,29 @@
+using RENMEREXControls;
+using JalnoVio.ViewModels;
+using MahApps.Metro.Controls;
+using Microsoft.Win32;
+using EventLogger;
+using System.Windows;
+using System.Windows.Controls;
+using System.ComponentModel.Composition;
+using System.Windows.Threading;
+
+namespace JalnoVio.Windows
+{
+    /// <summary>
+    /// MainWindow.xaml 的交互逻辑
+    /// </summary>
+    [Export]
+    public partial class MainWindow : MetroWindow
+    {
+        public MainWindow()
+        {
+            // The view model gets the window's Dispatcher, which lets its work marshal UI updates
+            // back to this thread.
+            DataContext = new MainWindowViewModel(Dispatcher);
+
+            InitializeComponent();
+        }
+
+    }
+}
