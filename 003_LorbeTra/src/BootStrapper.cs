@@ -5,7 +5,7 @@ using System.Windows;
 using JalnoVio.App;
 using JalnoVio.Windows;
 using JalnoVioEntities.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Prism.Mef;
 using Prism.Modularity;
 using Prism.Mvvm;

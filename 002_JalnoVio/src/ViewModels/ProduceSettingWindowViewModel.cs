@@ -1,9 +1,9 @@
 using JalnoVio.Models;
 using JalnoVioEntities.Interfaces;
 using Prism.Commands;
-using Prism.Interactivity.InteractionRequest;
 using Prism.Mvvm;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
@@ -36,6 +36,11 @@ namespace JalnoVio.ViewModels
         }
 
         public ProduceSetting ProduceSetting { get; private set; }
+
+        /// <summary>
+        /// The disks a device-to-device copy can write to.
+        /// </summary>
+        public List<JalnoVioEntities.DeviceObjects.Device> DestinationDevices => mainWindowViewModel.ComObject.Devices;
 
         private bool isEnabled = true;
         public bool IsEnabled
@@ -165,10 +170,9 @@ namespace JalnoVio.ViewModels
                         // without a drive letter throws ArgumentException, which is only logged,
                         // and the space check is then skipped.
                         DriveInfo driveInfo = new DriveInfo(ProduceSetting.DestinationPath.Substring(0, 2));
-                        // Required space is this copy's bytes plus the sectors that queued tasks
-                        // still have left; those sectors are added without being multiplied by a
-                        // sector size.
-                        if ((ulong)driveInfo.TotalFreeSpace < (ulong)((long)ProduceSetting.SecCount * (long)ProduceSetting.SourceDevice.SectorSize + mainWindowViewModel.MainProduceTaskViewItems.Select(p => p.Setting.SecCount - p.Producer.CurSector + p.Setting.SourceStartSec).Sum(p => (long)p)))
+                        // Required space is this copy's bytes plus the bytes of the sectors that
+                        // queued tasks still have left.
+                        if ((ulong)driveInfo.TotalFreeSpace < (ulong)((long)ProduceSetting.SecCount * (long)ProduceSetting.SourceDevice.SectorSize + mainWindowViewModel.MainProduceTaskViewItems.Select(p => (p.Setting.SecCount - p.Producer.CurSector + p.Setting.SourceStartSec) * (ulong)p.Setting.SourceDevice.SectorSize).Sum(p => (long)p)))
                         {
                             eS.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("CopySectorNumOutOfFreeRange")));
                         }

@@ -25,5 +25,14 @@ namespace JalnoVio.Windows
             InitializeComponent();
         }
 
+        private void MetroWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            (DataContext as MainWindowViewModel).ClosingCommand.Execute(e);
+        }
+
+        private void TreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            (DataContext as MainWindowViewModel).SelectedDeviceChangedCommand.Execute(e);
+        }
     }
 }

@@ -1,0 +1,12 @@
+namespace JalnoVioEntities
+{
+    /// <summary>
+    /// Holds no state and has an empty constructor.
+    /// </summary>
+    public class Dummy
+    {
+        public Dummy()
+        {
+        }
+    }
+}
