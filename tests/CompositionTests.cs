@@ -19,7 +19,7 @@ namespace JalnoVio.Tests
         /// Composes the assemblies that BootStrapper catalogs and sets ServiceProvider over them,
         /// as Run and CreateShell do.
         /// </summary>
-        public static void ComposeProgram()
+        internal static void ComposeProgram()
         {
             var catalog = new AggregateCatalog(LoadableTypes(typeof(Dummy).Assembly), LoadableTypes(typeof(JalnoVioEntities.Dummy).Assembly));
             var locator = new MefServiceLocatorAdapter(new CompositionContainer(catalog));

@@ -26,7 +26,7 @@ namespace JalnoVio.Tests
         public static byte[] Write(string folder, string name, int sectors, bool signed, params (uint start, uint count)[] partitions)
         {
             var data = new byte[sectors * 512];
-            new Random(sectors).NextBytes(data);
+            new Random(name.GetHashCode()).NextBytes(data);
             Array.Clear(data, 446, 66);
             for (var i = 0; i < partitions.Length; i++)
             {
