@@ -58,8 +58,10 @@ namespace PriviRo.Helpers
         {
             get
             {
-                foreach (ManagementBaseObject item in Mc.GetInstances())
+                using (var instances = Mc.GetInstances())
+                foreach (ManagementBaseObject item in instances)
                 {
+                    using (item)
                     try
                     {
                         // Only the first processor instance is read; the loop returns on its first
@@ -80,8 +82,10 @@ namespace PriviRo.Helpers
         {
             get
             {
-                foreach (ManagementBaseObject item in Mc.GetInstances())
+                using (var instances = Mc.GetInstances())
+                foreach (ManagementBaseObject item in instances)
                 {
+                    using (item)
                     try
                     {
                         // Counts cores of the first processor only, not all sockets or logical

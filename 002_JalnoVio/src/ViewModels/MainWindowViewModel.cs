@@ -524,6 +524,9 @@ namespace JalnoVio.ViewModels
                                             this.MainProduceTaskViewItems.Add(tvm);
                                             this.TaskMapViewModels.Add(tvm.TaskMapTabViewModel);
                                             this.SelectedTaskMapVM = tvm.TaskMapTabViewModel;
+                                            var unit = LocalStorageUnits.SelectMany(p => p.Children).SelectMany(p => p.Children.Concat(new[] { p })).FirstOrDefault(p => p.ObjectDevice == setting.SourceDevice);
+                                            UnitsBeingProduced.Add(unit);
+                                            tvm.PropertyChanged += (sender, e) => { if (tvm.Finished) UnitsBeingProduced.Remove(unit); };
                                             // The log is applied to the task before Start so the
                                             // progress already copied is known when work begins.
                                             tvm.LoadLog(log);

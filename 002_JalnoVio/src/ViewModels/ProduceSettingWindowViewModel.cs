@@ -172,7 +172,7 @@ namespace JalnoVio.ViewModels
                         DriveInfo driveInfo = new DriveInfo(ProduceSetting.DestinationPath.Substring(0, 2));
                         // Required space is this copy's bytes plus the bytes of the sectors that
                         // queued tasks still have left.
-                        if ((ulong)driveInfo.TotalFreeSpace < (ulong)((long)ProduceSetting.SecCount * (long)ProduceSetting.SourceDevice.SectorSize + mainWindowViewModel.MainProduceTaskViewItems.Select(p => (p.Setting.SecCount - p.Producer.CurSector + p.Setting.SourceStartSec) * (ulong)p.Setting.SourceDevice.SectorSize).Sum(p => (long)p)))
+                        if ((ulong)driveInfo.TotalFreeSpace < (ulong)((long)ProduceSetting.SecCount * (long)sectrSize + mainWindowViewModel.MainProduceTaskViewItems.Select(p => (p.Setting.SecCount - p.Producer.CurSector + p.Setting.SourceStartSec) * (ulong)p.Setting.SourceDevice.SectorSize).Sum(p => (long)p)))
                         {
                             eS.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("CopySectorNumOutOfFreeRange")));
                         }
