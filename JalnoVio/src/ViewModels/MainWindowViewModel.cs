@@ -157,7 +157,7 @@ namespace JalnoVio.ViewModels
 				}
 				catch (Exception e)
 				{
-					Logger.WriteLine("MainWindowViewModel->RelaodInfo对象退出错误。" + e.Message);
+					Logger.WriteLine("MainWindowViewModel->ReloadInfo对象退出错误。" + e.Message);
 					throw;
 				}
 			}
@@ -251,7 +251,7 @@ namespace JalnoVio.ViewModels
 		}
         public bool Closed { get; private set; }
 		#endregion
-		#region Commmands
+		#region Commands
 
 		DelegateCommand<CancelEventArgs> closingCommand;
         public DelegateCommand<CancelEventArgs> ClosingCommand
@@ -316,12 +316,12 @@ namespace JalnoVio.ViewModels
         /// created.
         /// </summary>
         private bool CanStartProducingCommand { get { return selectedUnit != null && selectedUnit.DriveType != DriveType.LocalComputer; } }
-        DelegateCommand startProducingtCommand;
+        DelegateCommand startProducingCommand;
         public DelegateCommand StartProducingCommand
         {
             get
             {
-                return startProducingtCommand ?? (startProducingtCommand
+                return startProducingCommand ?? (startProducingCommand
                     = new DelegateCommand(() =>
                     {
 						if (selectedUnit == null) return;

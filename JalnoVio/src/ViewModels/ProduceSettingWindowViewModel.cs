@@ -115,28 +115,28 @@ namespace JalnoVio.ViewModels
             IObjectDevice sourceDevice = ProduceSetting.SourceDevice;
             // A sector size of 0 falls back to 512. For example, a 1,048,576-byte device gives
             // 2048 sectors.
-            var sectrSize = sourceDevice.SectorSize == 0 ? 512 : (ulong)sourceDevice.SectorSize;
-            StringBuilder eS = new StringBuilder();
+            var sectorSize = sourceDevice.SectorSize == 0 ? 512 : (ulong)sourceDevice.SectorSize;
+            StringBuilder errors = new StringBuilder();
             byte serial = 1;
 
-            if (ProduceSetting.SourceStartSec >= sourceDevice.Size / sectrSize)
+            if (ProduceSetting.SourceStartSec >= sourceDevice.Size / sectorSize)
             {
-                eS.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("IllegalSourceDeviceStartAddressWord")));
+                errors.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("IllegalSourceDeviceStartAddressWord")));
                 ProduceSetting.SourceStartSec = 0;
             }
-            if (ProduceSetting.SourceStartSec + ProduceSetting.SecCount > sourceDevice.Size / sectrSize)
+            if (ProduceSetting.SourceStartSec + ProduceSetting.SecCount > sourceDevice.Size / sectorSize)
             {
-                eS.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("OutOfSourceDeviceWord")));
+                errors.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("OutOfSourceDeviceWord")));
                 // Trims the count to the end of the device. For example, 2048 sectors starting at
                 // 2000 gives a count of 48. The start was already reset above if it was out of
                 // range, so this subtraction does not wrap.
-                ProduceSetting.SecCount = sourceDevice.Size / sectrSize - ProduceSetting.SourceStartSec;
+                ProduceSetting.SecCount = sourceDevice.Size / sectorSize - ProduceSetting.SourceStartSec;
             }
             if (ProduceSetting.CopyType == JalnoVioEntities.Enums.CopyType.IMG)
             {
                 if (ProduceSetting.DestinationPath == null)
                 {
-                    eS.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("UnSpecifiedFilePathWord")));
+                    errors.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("UnSpecifiedFilePathWord")));
                 }
                 else
                 {
@@ -149,7 +149,7 @@ namespace JalnoVio.ViewModels
                             // anywhere on the source partition is rejected.
                             if (ProduceSetting.DestinationPath.StartsWith(part.Sign.ToString()))
                             {
-                                eS.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("CannotCopyThePartitonToSelfPath")));
+                                errors.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("CannotCopyThePartitonToSelfPath")));
                             }
                         }
                     }
@@ -160,7 +160,7 @@ namespace JalnoVio.ViewModels
                         // partitions.
                         if (dev != null && dev.Partitions.Exists((p) => ProduceSetting.DestinationPath != null && ProduceSetting.DestinationPath.StartsWith(p.Sign.ToString())))
                         {
-                            eS.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("CannotCopyTheDeviceToSelf")));
+                            errors.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("CannotCopyTheDeviceToSelf")));
                         }
                     }
 
@@ -172,9 +172,9 @@ namespace JalnoVio.ViewModels
                         DriveInfo driveInfo = new DriveInfo(ProduceSetting.DestinationPath.Substring(0, 2));
                         // Required space is this copy's bytes plus the bytes of the sectors that
                         // queued tasks still have left.
-                        if ((ulong)driveInfo.TotalFreeSpace < (ulong)((long)ProduceSetting.SecCount * (long)sectrSize + mainWindowViewModel.MainProduceTaskViewItems.Select(p => (p.Setting.SecCount - p.Producer.CurSector + p.Setting.SourceStartSec) * (ulong)p.Setting.SourceDevice.SectorSize).Sum(p => (long)p)))
+                        if ((ulong)driveInfo.TotalFreeSpace < (ulong)((long)ProduceSetting.SecCount * (long)sectorSize + mainWindowViewModel.MainProduceTaskViewItems.Select(p => (p.Setting.SecCount - p.Producer.CurSector + p.Setting.SourceStartSec) * (ulong)p.Setting.SourceDevice.SectorSize).Sum(p => (long)p)))
                         {
-                            eS.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("CopySectorNumOutOfFreeRange")));
+                            errors.Append(string.Format("{0}.{1}.\n", serial++, ManagerLocator.FindResourceString("CopySectorNumOutOfFreeRange")));
                         }
 
                     }
@@ -189,13 +189,13 @@ namespace JalnoVio.ViewModels
             {
                 // This message has no serial number and no line break, so it reads differently
                 // from the others.
-                eS.Append(string.Format("{0}", ManagerLocator.FindResourceString("SectorCountLessThanBufferSize")));
+                errors.Append(string.Format("{0}", ManagerLocator.FindResourceString("SectorCountLessThanBufferSize")));
             }
 
 
-            if (eS.Length != 0)
+            if (errors.Length != 0)
             {
-                RENMEREXMessageBox.Show(eS.ToString(), string.Format("{0}", ManagerLocator.FindResourceString("InputError")), MessageBoxButton.OK);
+                RENMEREXMessageBox.Show(errors.ToString(), string.Format("{0}", ManagerLocator.FindResourceString("InputError")), MessageBoxButton.OK);
                 return false;
             }
 
