@@ -104,10 +104,10 @@ namespace JalnoVio.ViewModels
 			// its device, giving a three-level tree.
 			ComObject.Devices.ForEach(p =>
 			{
-				var deviceStorageUnit = new StorageUnit(p as IObjectDevice);
+				var deviceStorageUnit = new StorageUnit(p);
 				p.Partitions.ForEach(q =>
 				{
-					var partitionStorageUnit = new StorageUnit(q as IObjectDevice);
+					var partitionStorageUnit = new StorageUnit(q);
 					deviceStorageUnit.Children.Add(partitionStorageUnit);
 				}
 				);
@@ -347,12 +347,10 @@ namespace JalnoVio.ViewModels
 						if (producerSetting == null) return;
 						try
 						{
-							IProducer producer = null;
-							int initResult = -1;
-							producer = producerSetting.ProducerProvider.CreateProducer(selectedUnit.ObjectDevice, producerSetting);
+							var producer = producerSetting.ProducerProvider.CreateProducer(selectedUnit.ObjectDevice, producerSetting);
 							if (producer == null) 
 								return;
-							initResult = producer.Init(
+							int initResult = producer.Init(
 								producerSetting.SourceStartSec,
 								producerSetting.DestinationStartSec,
 								producerSetting.SecCount,
@@ -385,12 +383,12 @@ namespace JalnoVio.ViewModels
 						}
 						catch (IOException ex)
 						{
-							Logger.WriteLine("MainWindowViewModel->StartProducing IO错误:" + (ex.Message));
+							Logger.WriteLine("MainWindowViewModel->StartProducing IO错误:" + ex.Message);
 							RENMEREXMessageBox.Show("IO错误:" + ex.Message);
 						}
 						catch (NullReferenceException e)
 						{
-							Logger.WriteLine("MainWindowViewModel->StartProducing空引用错误:" + (e.Source));
+							Logger.WriteLine("MainWindowViewModel->StartProducing空引用错误:" + e.Source);
 							RENMEREXMessageBox.Show("未知错误!");
 						}
                     },()=>selectedUnit != null && selectedUnit.DriveType != DriveType.LocalComputer));
@@ -475,8 +473,7 @@ namespace JalnoVio.ViewModels
                         // The log type label is looked up from the culture resources; the second
                         // filter allows any file.
                         openFileDialog.Filter = $"{ManagerLocator.FindResourceString("ImageLog") }|*.iml|(所有文件)|*.*";
-                        bool? dialogResult = openFileDialog.ShowDialog();
-                        if (dialogResult == true)
+                        if (openFileDialog.ShowDialog() == true)
                         {
                             ImageLog log = null;
                             try
@@ -496,13 +493,12 @@ namespace JalnoVio.ViewModels
                                     ProduceSetting setting = ProduceSetting.LoadFromLog(log, ComObject);
                                     if (setting != null)
                                     {
-                                        IProducer producer = null;
                                         // Only device-to-device logs are resumed; any other copy
                                         // type loads the setting and then does nothing, with no
                                         // message.
                                         if(setting.CopyType == JalnoVioEntities.Enums.CopyType.DeviceToDevice)
                                         {
-                                            producer = setting.ProducerProvider.CreateProducer(setting.SourceDevice, setting);
+                                            var producer = setting.ProducerProvider.CreateProducer(setting.SourceDevice, setting);
                                             // Resuming offsets both start sectors by the logged
                                             // progress and shrinks the count to match, e.g. source
                                             // start 2048, count 10000 and CurrentSector 4000 give

@@ -28,7 +28,7 @@ namespace JalnoVio.ViewModels
         /// <summary>
         /// The header is looked up on every read, so it follows the current resource culture.
         /// </summary>
-        public string Header => ManagerLocator.FindResourceString("Log").ToString();
+        public string Header => ManagerLocator.FindResourceString("Log");
     }
 
 }

@@ -189,13 +189,13 @@ namespace JalnoVio.ViewModels
             {
                 // This message has no serial number and no line break, so it reads differently
                 // from the others.
-                errors.Append(string.Format("{0}", ManagerLocator.FindResourceString("SectorCountLessThanBufferSize")));
+                errors.Append(ManagerLocator.FindResourceString("SectorCountLessThanBufferSize"));
             }
 
 
             if (errors.Length != 0)
             {
-                RENMEREXMessageBox.Show(errors.ToString(), string.Format("{0}", ManagerLocator.FindResourceString("InputError")), MessageBoxButton.OK);
+                RENMEREXMessageBox.Show(errors.ToString(), ManagerLocator.FindResourceString("InputError"), MessageBoxButton.OK);
                 return false;
             }
 
